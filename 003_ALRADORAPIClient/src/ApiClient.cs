@@ -12,12 +12,17 @@ namespace ALRADOR.APIClient
         public string Url { get; set; }
         public string UserId { get; set; } = "";
 
+        /// <summary>
+        /// The licensing service's address, from ALRADOR_LICENSE_URL when it is set.
+        /// </summary>
+        static string BaseUrl => Environment.GetEnvironmentVariable("ALRADOR_LICENSE_URL") ?? "https://licensing.example/check/";
+
 
         public ApiClient()
         {
             Client = new HttpClient();
             // UserId is still empty here, so Url ends at "/check/" until UpdateUserId is called.
-            Url = "https://licensing.example/check/" + UserId;
+            Url = BaseUrl + UserId;
         }
 
         public async Task<LicenseModel> GetLicenseAsync()
@@ -61,7 +66,7 @@ namespace ALRADOR.APIClient
             UserId = userId;
             // Url is built once by concatenation, so it must be rebuilt here; setting the UserId
             // property directly leaves Url pointing at the old id.
-            Url = "https://licensing.example/check/" + UserId;
+            Url = BaseUrl + UserId;
         }
 
     } 

@@ -1,7 +1,6 @@
 using System;
 using Rhino;
 using Rhino.Commands;
-using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Render;

@@ -206,7 +206,7 @@ namespace ALRADOR.Rhinoceros
                 }
             }
             // The element keeps the object id so AutoRefresh can find it again later.
-            ElementVM elementVM = new ElementVM(attributes: rhinoObj.Attributes.HasUserData, dictionary: dict, id: rhinoObj.Attributes.ObjectId);
+            ElementVM elementVM = new ElementVM(hasData: rhinoObj.Attributes.HasUserData, userDict: dict, id: rhinoObj.Attributes.ObjectId);
             return elementVM;
         }
 

@@ -9,9 +9,8 @@ namespace ALRADOR.Utils
     {
         public static string GetLocalPath(string fileName)
         {
-            string fullPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
-            Uri uri = new Uri(Path.Combine(fullPath, fileName));
-            return uri.LocalPath;
+            string fullPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
+            return Path.Combine(fullPath, fileName);
         }
 
         public static void CreateFileAndStoreInfo(string path, string content)

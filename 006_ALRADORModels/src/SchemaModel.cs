@@ -37,9 +37,8 @@ namespace ALRADOR.Models
         /// </summary>
         private void GetName()
         {
-            // Only backslashes are treated as separators, so a path using forward slashes keeps
-            // its folders in the name.
-            string[] splittedPath = Path.Split('\\');
+            // Backslashes and forward slashes are both treated as separators.
+            string[] splittedPath = Path.Split('\\', '/');
             string last = splittedPath[splittedPath.Length - 1];
             // Everything from the first dot is dropped, so "Urban.v2.sxd" gives "Urban", not
             // "Urban.v2".

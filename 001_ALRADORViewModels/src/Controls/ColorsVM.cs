@@ -58,10 +58,9 @@ namespace ALRADOR.ViewModels.Controls
         void GetDefaultFolderPath()
         {
             // CodeBase is a file URI, so it goes through Uri to get a local path the file system
-            // can use.
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
-            Uri uri = new Uri(Path.Combine(path, LayoutsFolderPath));
-            DefaultFolderPath = uri.LocalPath;
+            // can use, before its folder is taken.
+            string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
+            DefaultFolderPath = Path.Combine(path, LayoutsFolderPath);
         }
 
         public void UpdateSchemas()

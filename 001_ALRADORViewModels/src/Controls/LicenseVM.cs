@@ -88,8 +88,7 @@ namespace ALRADOR.ViewModels.Controls
 
         void SavingLicensingFile(string path)
         {
-            // Stored in UTC and without an offset, while the age check below compares it with
-            // local time.
+            // Stored in UTC and without an offset; the age check below compares it with UTC time.
             var date = DateTime.Now;
             date = date.ToUniversalTime();
             string license_request_date = date.ToString(TimeFormat);
@@ -112,7 +111,7 @@ namespace ALRADOR.ViewModels.Controls
         {
             DateTime RequestedOn = DateTime.ParseExact(License.RequestedOn, TimeFormat, CultureInfo.InvariantCulture);
 
-            var timeSpan = DateTime.Now - RequestedOn;
+            var timeSpan = DateTime.UtcNow - RequestedOn;
 
             return timeSpan.TotalDays;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using ALRADOR.APIClient.Enums;
 using ALRADOR.MVVM;
 using ALRADOR.Utils;
 using ALRADOR.ViewModels.Controls;
@@ -434,7 +433,7 @@ namespace ALRADOR.ViewModels.ViewModels
                         // First() throws InvalidOperationException when no schema name contains
                         // the saved layout name. If several layouts share this file name, the last
                         // one wins.
-                        Instance.ColorsVM.SelectedColorSchema = (from x in Instance.ColorsVM.ColorSchemas where x.Name.Contains(layout.LayoutName) select x).First();
+                        Instance.ColorsVM.UpdateColorsSchema((from x in Instance.ColorsVM.ColorSchemas where x.Name.Contains(layout.LayoutName) select x).First());
                     }
                 }
 
@@ -522,16 +521,15 @@ namespace ALRADOR.ViewModels.ViewModels
             // Does nothing while the panel list is empty.
             if (SelectedObjects.Count > 0)
             {
-                // Uses the parity of the same counter the document visibility commands advance. An
-                // even value restores the saved unfiltered list, e.g. state 4 gives 4 % 2 = 0.
-                if ((int)DocumentObjectsState % 2 == 0)
+                // The panel's own state: ShowAll restores the saved unfiltered list.
+                if (PanelObjectState == Enums.Enums.PanelObjectsState.ShowAll)
                 {
                     IsFilterButton = "Visible";
                     IsShowingButton = "Hidden";
                     SelectedObjects = UnfilteredObjects;
                 }
 
-                if ((int)DocumentObjectsState % 2 == 1)
+                if (PanelObjectState == Enums.Enums.PanelObjectsState.Filtered)
                 {
                     IsFilterButton = "Hidden";
                     IsShowingButton = "Visible";
@@ -545,17 +543,16 @@ namespace ALRADOR.ViewModels.ViewModels
 
         public void FilterPanelObjects()
         {
-            // Advances the shared counter by one, so each press flips the panel between the
-            // filtered and full views. Because the counter is shared, this also moves the document
-            // button cycle.
-            DocumentObjectsState += 1;
+            // Each press flips the panel between the filtered and full views; the document buttons
+            // keep their own state.
+            PanelObjectState = PanelObjectState == Enums.Enums.PanelObjectsState.ShowAll ? Enums.Enums.PanelObjectsState.Filtered : Enums.Enums.PanelObjectsState.ShowAll;
             SwitchPanelObjectState();
         }
 
         public void ClearPanelObjects()
         {
-            // Only the shown list is cleared. UnfilteredObjects and DocumentObjectsState stay as
-            // they were.
+            // Only the shown list is cleared. UnfilteredObjects and PanelObjectState stay as they
+            // were.
             SelectedObjects = new ObservableCollection<ElementVM>();
 
             if (IsShowingButton == "Visible")

@@ -1,6 +1,9 @@
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Rhino.Collections;
+using ALRADOR.ViewModels.Controls;
 using ALRADOR.ViewModels.ViewModels;
 
 namespace ALRADOR.UI.Views
@@ -42,6 +45,14 @@ namespace ALRADOR.UI.Views
         {
             var LayerBox = new LayerPrompt();
             LayerBox.Show();
+        }
+
+        /// <summary>
+        /// Hands the list's selected items to the view model, since WPF can't bind them.
+        /// </summary>
+        private void SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((MainViewModel)DataContext).SelectedItems = new ObservableCollection<ElementVM>(((ListBox)sender).SelectedItems.Cast<ElementVM>());
         }
     }
 }

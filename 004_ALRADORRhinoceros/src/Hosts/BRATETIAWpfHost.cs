@@ -8,7 +8,6 @@ using RhinoWindows.Controls;
 using ALRADOR.UI.Views;
 using ALRADOR.ViewModels;
 using ALRADOR.ViewModels.ViewModels;
-using Rhino.UI.Controls;
 using Rhino.UI;
 using Rhino.DocObjects;
 using Rhino.Input.Custom;

@@ -56,11 +56,15 @@ namespace ALRADOR.Rhinoceros.Watcher
             {
                 RhinoApp.Idle += OnIdle;
                 RhinoDoc.ModifyObjectAttributes += OnModifyObjectAttributes;
+                RhinoDoc.EndOpenDocument += OnEndOpenDocument;
+                RhinoDoc.EndSaveDocument += OnSaveDocument;
             }
             else
             {
                 RhinoApp.Idle -= OnIdle;
                 RhinoDoc.ModifyObjectAttributes -= OnModifyObjectAttributes;
+                RhinoDoc.EndOpenDocument -= OnEndOpenDocument;
+                RhinoDoc.EndSaveDocument -= OnSaveDocument;
             }
 
             IsEnabled = enable;
