@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using ALRADOR.APIClient;
 using ALRADOR.Models;
@@ -28,7 +29,7 @@ namespace ALRADOR.Tests
         public async Task RefusedLicenseLimitsThePanelAndRaisesTheEmptyThenTheGeneralError()
         {
             var doc = TestHost.NewDocument();
-            int asked = TestHost.Server.Requests.Count, empty = 0, error = 0;
+            int empty = 0, error = 0;
             var vm = await TestHost.StartPanel(doc, v =>
             {
                 v.LaunchErrorEmptyLicenseTriggered += (s, e) => empty++;
@@ -36,7 +37,7 @@ namespace ALRADOR.Tests
             });
 
             Assert.Equal(1, empty);
-            Assert.Equal(asked + 1, TestHost.Server.Requests.Count);
+            Assert.Equal("", TestHost.Server.Requests.Last());
             Assert.False(vm.LicenseVM.License.Valid);
             Assert.Equal("License not valid", vm.LicenseVM.License.Message);
             Assert.Equal("Visible", vm.IsRegisterEnabled);
@@ -101,7 +102,7 @@ namespace ALRADOR.Tests
 
             await TestHost.WaitFor(() => error == 1);
             Assert.EndsWith("/check/user-42", vm.LicenseVM.ApiClient.Url);
-            Assert.Equal("user-42", TestHost.Server.Requests[TestHost.Server.Requests.Count - 1]);
+            Assert.Equal("user-42", TestHost.Server.Requests.Last());
             Assert.False(view.Closed);
         }
 

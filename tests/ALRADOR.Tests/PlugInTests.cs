@@ -13,13 +13,17 @@ namespace ALRADOR.Tests
     public class PlugInTests
     {
         [Fact]
-        public async Task LauncherRunsAndReportsThePanelItCannotShowWithoutWpf()
+        public async Task LauncherChecksTheLicenseAgainAndReportsThePanelItCannotShowWithoutWpf()
         {
-            TestHost.NewDocument();
+            var vm = await TestHost.StartPanel(TestHost.NewDocument());
+            int error = 0;
+            vm.LaunchErrorLicenseTriggered += (s, e) => error++;
+
             string output = await TestHost.Console(async () =>
             {
                 Assert.True(PlugIn.LoadPlugIn(typeof(ALRADORRhinocerosPlugIn)));
                 Assert.True(RhinoApp.RunScript("SIMOLauncher", false));
+                await TestHost.WaitFor(() => error == 1);
             });
             Assert.Contains("Launching the SIMO Rhino plugin", output);
             Assert.Contains("Unable to create the panel BRATETIAWpfHost", output);

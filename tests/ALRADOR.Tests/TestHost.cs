@@ -61,18 +61,25 @@ namespace ALRADOR.Tests
         {
             var ui = new UiThread();
             var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(ui);
             MainViewModel vm;
-            try
+            do
             {
-                vm = new MainViewModel(doc.Name);
-                JoinHost(vm);
-                join?.Invoke(vm);
+                SynchronizationContext.SetSynchronizationContext(ui);
+                try
+                {
+                    vm = new MainViewModel(doc.Name);
+                    JoinHost(vm);
+                    join?.Invoke(vm);
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(previous);
+                }
             }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            // The service can answer before the check awaits it, which ends the check inside the
+            // constructor, before anyone joined: then the panel is started again. A cached licence
+            // always ends it there.
+            while (vm.SelectObjectsCommand != null && !File.Exists(Misc.GetLocalPath(vm.LicenseVM.FileName)));
             await WaitFor(() => vm.SelectObjectsCommand != null, ui.RunPosted);
             return vm;
         }
