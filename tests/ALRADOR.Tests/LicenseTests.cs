@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using ALRADOR.APIClient;
 using ALRADOR.Models;
 using ALRADOR.Utils;
-using ALRADOR.ViewModels.Controls;
 using ALRADOR.ViewModels.ViewModels;
 using Xunit;
 
@@ -14,15 +13,13 @@ namespace ALRADOR.Tests
 {
     public class LicenseTests
     {
-        static readonly string LicensePath = Misc.GetLocalPath(new LicenseVM().FileName);
-
         /// <summary>
         /// Caches a refused licence, asked for that many days ago, as LicenseVM stores one.
         /// </summary>
         static void CacheRefusedLicense(string licenseId, double daysAgo)
         {
             var license = new LicenseModel { License_id = licenseId, Valid = false, Valid_to = " -- ", RequestedOn = DateTime.UtcNow.AddDays(-daysAgo).ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss", CultureInfo.InvariantCulture) };
-            Misc.CreateFileAndStoreInfo(LicensePath, Newtonsoft.Json.JsonConvert.SerializeObject(license));
+            Misc.CreateFileAndStoreInfo(TestHost.LicensePath, Newtonsoft.Json.JsonConvert.SerializeObject(license));
         }
 
         [Fact]
@@ -42,7 +39,7 @@ namespace ALRADOR.Tests
             Assert.Equal("License not valid", vm.LicenseVM.License.Message);
             Assert.Equal("Visible", vm.IsRegisterEnabled);
             Assert.Equal("Hidden", vm.IsChangeEnabled);
-            Assert.False(File.Exists(LicensePath));
+            Assert.False(File.Exists(TestHost.LicensePath));
             Assert.Null(vm.SelectedObjects);
 
             // The limited Select only raises the licence error.
@@ -116,7 +113,7 @@ namespace ALRADOR.Tests
             var prompt = new ChangePromptVM { UserId = "new-id" };
             prompt.ChangeCommand.Execute(new FakeView());
 
-            Assert.False(File.Exists(LicensePath));
+            Assert.False(File.Exists(TestHost.LicensePath));
             await TestHost.WaitFor(() => !vm.LicenseVM.IsChanging);
             Assert.Equal("new-id", vm.LicenseVM.License.License_id);
             Assert.Contains("new-id", TestHost.Server.Requests);

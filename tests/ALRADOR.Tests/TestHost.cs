@@ -28,6 +28,8 @@ namespace ALRADOR.Tests
         public const string Standards = "[('uuid', 'a1'), ('name', 'Block A'), ('alrador_type', 'building'), ('area', '12.346')]";
         public const string UserData = "[('Cost', '100.5')]";
 
+        public static readonly string LicensePath = Misc.GetLocalPath(new LicenseVM().FileName);
+
         static LicenseServer.LicenseServer _server;
 
         public static LicenseServer.LicenseServer Server => _server ?? (_server = new LicenseServer.LicenseServer(FreePort()));
@@ -48,7 +50,7 @@ namespace ALRADOR.Tests
         public static RhinoDoc NewDocument(string name = "Site.3dm")
         {
             Environment.SetEnvironmentVariable("ALRADOR_LICENSE_URL", Server.Url);
-            File.Delete(Misc.GetLocalPath(new LicenseVM().FileName));
+            File.Delete(LicensePath);
             File.Delete(Misc.GetLocalPath(new BrandingVM().LayoutFileName));
             return RhinoDoc.Create(name);
         }
@@ -79,7 +81,7 @@ namespace ALRADOR.Tests
             // The service can answer before the check awaits it, which ends the check inside the
             // constructor, before anyone joined: then the panel is started again. A cached licence
             // always ends it there.
-            while (vm.SelectObjectsCommand != null && !File.Exists(Misc.GetLocalPath(vm.LicenseVM.FileName)));
+            while (vm.SelectObjectsCommand != null && !File.Exists(LicensePath));
             await WaitFor(() => vm.SelectObjectsCommand != null, ui.RunPosted);
             return vm;
         }
