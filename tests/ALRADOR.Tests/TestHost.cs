@@ -45,14 +45,14 @@ namespace ALRADOR.Tests
 
         /// <summary>
         /// Points the licence check at the stand-in, removes the cached licence and layout files, and
-        /// makes a new active document.
+        /// makes a new active document, "Site.3dm".
         /// </summary>
-        public static RhinoDoc NewDocument(string name = "Site.3dm")
+        public static RhinoDoc NewDocument()
         {
             Environment.SetEnvironmentVariable("ALRADOR_LICENSE_URL", Server.Url);
             File.Delete(LicensePath);
             File.Delete(Misc.GetLocalPath(new BrandingVM().LayoutFileName));
-            return RhinoDoc.Create(name);
+            return RhinoDoc.Create("Site.3dm");
         }
 
         /// <summary>
