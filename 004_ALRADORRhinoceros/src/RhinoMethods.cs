@@ -56,9 +56,10 @@ namespace ALRADOR.Rhinoceros
         public static void FilterObjects(List<Guid> ids)
         {
             ObjectTable objTable = RhinoDoc.ActiveDoc.Objects;
-            // Every object not in the list is hidden, so an empty list hides everything the table
-            // enumerates. List.Contains is linear, so the cost grows with objects times ids.
-            foreach (RhinoObject rhObj in objTable)
+            // Every object not in the list is hidden, so an empty list hides everything. Hidden
+            // objects are enumerated too, so one hidden earlier is shown again once listed.
+            // List.Contains is linear, so the cost grows with objects times ids.
+            foreach (RhinoObject rhObj in objTable.GetObjectList(new ObjectEnumeratorSettings() { HiddenObjects = true }).ToList())
             {
                 if (ids.Contains(rhObj.Id))
                     RhinoDoc.ActiveDoc.Objects.Show(rhObj.Id, true);
@@ -72,9 +73,10 @@ namespace ALRADOR.Rhinoceros
         /// </summary>
         public static void ShowALRADORDocumentObjects()
         {
+            // Everything is shown first so that objects with user data become visible, even if
+            // they were hidden earlier; then only objects with user data stay visible.
+            ShowAllDocumentObjects();
             ObjectTable objTable = RhinoDoc.ActiveDoc.Objects;
-            // Only objects with user data stay visible. Objects hidden earlier are not shown again
-            // by this pass.
             foreach (RhinoObject rhObj in objTable)
                 if (rhObj.Attributes.HasUserData == false)
                     RhinoDoc.ActiveDoc.Objects.Hide(rhObj.Id, true);
@@ -118,8 +120,9 @@ namespace ALRADOR.Rhinoceros
             {
                 var objref = go.Object(i);
                 var element = objref.Object();
-                // Objects that come back null are not selected, but they are still passed to the
-                // conversion below, which reads their Attributes.
+                // Objects that come back null are left out of the list.
+                if (element == null)
+                    continue;
                 element?.Select(true);
                 var elementVM = GetElemenVMFromRhinoObject(element);
                 elementsVM.Add(elementVM);
@@ -149,9 +152,10 @@ namespace ALRADOR.Rhinoceros
             // preselected objects.
             for (; ; )
             {
-                // At least one object and no upper limit. The result code is not checked, so a
-                // cancel still leads to the list update below.
+                // At least one object and no upper limit. A cancel keeps the current list.
                 GetResult rc = go.GetMultiple(1, 0);
+                if (rc != GetResult.Object)
+                    return;
 
                 if (go.ObjectsWerePreselected)
                 {
@@ -194,12 +198,12 @@ namespace ALRADOR.Rhinoceros
             Dictionary<string, Dictionary<string, object>> dict = new Dictionary<string, Dictionary<string, object>>();
             if (rhinoObj.Attributes.HasUserData)
             {
-                // Each user-dictionary value is cast to string, so a value of any other type
-                // throws InvalidCastException. Entries that parse to an empty dictionary are left
-                // out.
+                // Each user-dictionary value is read as text, so a value of another type, such as
+                // a number, parses to an empty dictionary. Entries that parse to an empty
+                // dictionary are left out.
                 for (int i = 0; i < rhinoObj.Attributes.UserDictionary.Count; i++)
                 {
-                    string value = (string)rhinoObj.Attributes.UserDictionary.Values[i];
+                    string value = Convert.ToString(rhinoObj.Attributes.UserDictionary.Values[i]);
                     var userDict = Dictionaries.StringToDictionary(value);
                     if (userDict.Count > 0)
                         dict.Add(rhinoObj.Attributes.UserDictionary.Keys[i], userDict);

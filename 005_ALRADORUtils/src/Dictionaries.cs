@@ -32,6 +32,10 @@ namespace ALRADOR.Utils
                 if (keypairs[i].EndsWith(")"))
                     keypairs[i] = keypairs[i].Substring(0, keypairs[i].Length - 1);
 
+                // An empty list or an entry without a comma holds no key and value.
+                if (!keypairs[i].Contains(","))
+                    continue;
+
                 if (!keypairs[i].Contains("{") && !keypairs[i].Contains("["))
                 {
                     string key = keypairs[i].Split(',')[0].Trim();
@@ -167,7 +171,7 @@ namespace ALRADOR.Utils
 
             foreach (KeyValuePair<string, object> kp in d)
             {
-                double val = double.Parse(kp.Value.ToString());
+                double val = double.Parse(kp.Value.ToString(), CultureInfo.InvariantCulture);
 
                 if (val > 0.0)
                     dict.Add(kp.Key, val);

@@ -84,9 +84,8 @@ namespace ALRADOR.Models
                 return;
             }
 
-            // A name shorter than three characters throws here, since Substring needs at least
-            // three.
-            Prefix = Name.Substring(0, 3).ToUpper();
+            // A name shorter than three characters is taken whole.
+            Prefix = Name.Substring(0, Math.Min(3, Name.Length)).ToUpper();
         }
 
     }

@@ -18,7 +18,8 @@ namespace Rhino.Input.Custom
 {
     /// <summary>
     /// Asks for objects: takes the active document's selected objects as preselected while
-    /// preselection is on; otherwise it cancels and adds nothing.
+    /// preselection is on; otherwise it accepts the objects it already holds, as Enter would, or
+    /// cancels when it holds none.
     /// </summary>
     public class GetObject
     {
@@ -64,7 +65,7 @@ namespace Rhino.Input.Custom
                     return GetResult.Object;
                 }
             }
-            return GetResult.Cancel;
+            return _objects.Count > 0 ? GetResult.Object : GetResult.Cancel;
         }
 
         public ObjRef Object(int index) => _objects[index];

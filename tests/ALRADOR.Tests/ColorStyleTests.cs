@@ -94,6 +94,9 @@ namespace ALRADOR.Tests
         {
             PlugIn.LoadPlugIn(typeof(ALRADORRhinocerosPlugIn));
             var doc = TestHost.NewDocument();
+            // A save before any panel exists stores nothing and does not throw.
+            MainViewModel.Instance = null;
+            doc.SaveAs(@"C:\models\Site.3dm");
             string builtInFolder = (await TestHost.StartPanel(doc)).ColorsVM.DefaultFolderPath;
             string style = WriteStyle(builtInFolder, "Memory Style", 7, 8);
             try

@@ -41,6 +41,7 @@ namespace ALRADOR.Tests
             Assert.Equal("Hidden", vm.IsChangeEnabled);
             Assert.False(File.Exists(TestHost.LicensePath));
             Assert.Null(vm.SelectedObjects);
+            Assert.Equal("Click on Select to start checking objects", vm.Message);
 
             // The limited Select only raises the licence error.
             vm.SelectObjectsCommand.Execute(null);

@@ -78,6 +78,13 @@ namespace ALRADOR.Tests
             Assert.Empty(_vm.SelectedObjects);
             Assert.Equal("Visible", _vm.IsFilterButton);
             Assert.Equal("Hidden", _vm.IsShowingButton);
+
+            // After a clear, the next press filters the newly picked objects.
+            _doc.Objects.FindId(_block).Select(true);
+            _doc.Objects.FindId(_plain).Select(true);
+            _vm.SelectObjects();
+            _vm.FilterPanelObjects();
+            Assert.Equal(new[] { _block }, _vm.SelectedObjects.Select(x => x.Id));
         }
 
         [Fact]
@@ -115,6 +122,8 @@ namespace ALRADOR.Tests
             await Start();
             Assert.Equal("Visible", _vm.IsShowALRADORButton);
 
+            // An ALRADOR object hidden earlier is shown again.
+            _doc.Objects.Hide(_block, true);
             _vm.ShowALRADORDocumentObjects();
             Assert.False(IsHidden(_block));
             Assert.True(IsHidden(_plain));
@@ -151,6 +160,10 @@ namespace ALRADOR.Tests
             RhinoMethods.FilterObjects(new[] { _plain }.ToList());
             Assert.True(IsHidden(_block));
             Assert.False(IsHidden(_plain));
+            // An object hidden by the earlier filter is shown again once listed.
+            RhinoMethods.FilterObjects(new[] { _block }.ToList());
+            Assert.False(IsHidden(_block));
+            Assert.True(IsHidden(_plain));
 
             string output = await TestHost.Console(() =>
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using ALRADOR.Models;
 using ALRADOR.Utils;
@@ -18,6 +19,9 @@ namespace ALRADOR.Tests
             Assert.Equal("{'Residential': 1200.456, 'Office': 0}", dict["programme_GFA"]);
             Assert.Equal("['a', 'b']", dict["tags"]);
             Assert.Empty(Dictionaries.StringToDictionary("no list here"));
+            // An empty list gives nothing, and an entry without a comma is left out.
+            Assert.Empty(Dictionaries.StringToDictionary("[]"));
+            Assert.Equal(new[] { "name" }, Dictionaries.StringToDictionary("[('name', 'Block A'), ('loose')]").Keys);
         }
 
         [Fact]
@@ -41,8 +45,18 @@ namespace ALRADOR.Tests
             Assert.Equal(new Dictionary<string, double> { { "Residential", 1200.46 } }, fromText);
             Assert.Empty(Dictionaries.StringToDoubleDictionary("{}"));
 
-            var fromObjects = Dictionaries.StringToDoubleDictionary(new Dictionary<string, object> { { "Hotel", 5 }, { "Parking", 0 } });
-            Assert.Equal(new Dictionary<string, double> { { "Hotel", 5 } }, fromObjects);
+            // Dot decimals are read the same where the culture writes a comma.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var fromObjects = Dictionaries.StringToDoubleDictionary(new Dictionary<string, object> { { "Hotel", 5 }, { "Parking", 0 }, { "Office", "12.5" } });
+                Assert.Equal(new Dictionary<string, double> { { "Hotel", 5 }, { "Office", 12.5 } }, fromObjects);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -76,7 +90,7 @@ namespace ALRADOR.Tests
             Assert.Equal("UF2", new SchemaModel("Urban footprint L2.json").Prefix);
             // The first fixed prefix in order wins.
             Assert.Equal("NLRP", new SchemaModel("Singapore and Netherlands Ruimtelijkplannen.json").Prefix);
-            Assert.Throws<ArgumentOutOfRangeException>(() => new SchemaModel("ab.json"));
+            Assert.Equal("AB", new SchemaModel("ab.json").Prefix);
         }
     }
 }

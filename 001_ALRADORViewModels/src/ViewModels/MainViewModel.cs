@@ -363,12 +363,12 @@ namespace ALRADOR.ViewModels.ViewModels
             {
                 if (SelectedItems != null)
                 {
-                    // Both branches give the same text. The message reads SelectedObjects.Count,
-                    // so it needs SelectedObjects to be non-null.
-                    return SelectedObjects.Count != 0 ? $"Updating selected object list : {SelectedObjects.Count}" : "Click on Select to start checking objects";
+                    // Both branches give the same text. Before a licence check passes,
+                    // SelectedObjects is null and counts as empty.
+                    return SelectedObjects?.Count > 0 ? $"Updating selected object list : {SelectedObjects.Count}" : "Click on Select to start checking objects";
                 }
 
-                return SelectedObjects.Count != 0 ? $"Updating selected object list : {SelectedObjects.Count}" : "Click on Select to start checking objects";
+                return SelectedObjects?.Count > 0 ? $"Updating selected object list : {SelectedObjects.Count}" : "Click on Select to start checking objects";
             }
         }
 
@@ -551,9 +551,10 @@ namespace ALRADOR.ViewModels.ViewModels
 
         public void ClearPanelObjects()
         {
-            // Only the shown list is cleared. UnfilteredObjects and PanelObjectState stay as they
-            // were.
+            // Only the shown list is cleared, and UnfilteredObjects stays as it was. The panel goes
+            // back to its full view, so the next filter press filters the new list.
             SelectedObjects = new ObservableCollection<ElementVM>();
+            PanelObjectState = Enums.Enums.PanelObjectsState.ShowAll;
 
             if (IsShowingButton == "Visible")
             {

@@ -47,16 +47,16 @@ namespace ALRADOR.UI.Controls
         {
             DgUserdata.Columns[0].Width = 120;
             // The second column takes what is left after 120 for the first and a 40 margin, e.g.
-            // 500 wide gives 340. Below 160 wide this goes negative.
+            // 500 wide gives 340. Below 160 wide it gets no width rather than a negative one.
             var WidthReminder = DgUserdata.ActualWidth - DgUserdata.Columns[0].Width.Value - 40;
-            DgUserdata.Columns[1].Width = WidthReminder;
+            DgUserdata.Columns[1].Width = Math.Max(0, WidthReminder);
         }
 
         private void ResizeDgStandars()
         {
             DgStandard.Columns[0].Width = 120;
             var WidthReminder = DgStandard.ActualWidth - DgStandard.Columns[0].Width.Value - 40;
-            DgStandard.Columns[1].Width = WidthReminder;
+            DgStandard.Columns[1].Width = Math.Max(0, WidthReminder);
         }
 
         /// <summary>

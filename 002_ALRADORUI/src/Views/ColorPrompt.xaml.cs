@@ -50,6 +50,7 @@ namespace ALRADOR.UI.Views
                 MainViewModel.Instance.ColorsVM.CustomFolderPath = fbd.SelectedPath;
                 MainViewModel.Instance.ColorsVM.AddCustomColorSchemas();
             }               
+            fbd.Dispose();
         }
     }
 }

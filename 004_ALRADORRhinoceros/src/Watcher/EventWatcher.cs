@@ -88,6 +88,8 @@ namespace ALRADOR.Rhinoceros.Watcher
         /// <param name="e">the event args</param>
         public static void OnSaveDocument(Object sender, DocumentSaveEventArgs e)
         {
+            if (MainViewModel.Instance == null)
+                return;
             // The file is read back in full and written out again on every save. The layout is
             // keyed by the ColorsVM file name.
             string filepath = Misc.GetLocalPath(MainViewModel.Instance.BrandingVM.LayoutFileName);
