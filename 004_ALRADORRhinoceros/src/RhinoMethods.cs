@@ -123,7 +123,7 @@ namespace ALRADOR.Rhinoceros
                 // Objects that come back null are left out of the list.
                 if (element == null)
                     continue;
-                element?.Select(true);
+                element.Select(true);
                 var elementVM = GetElemenVMFromRhinoObject(element);
                 elementsVM.Add(elementVM);
             }
