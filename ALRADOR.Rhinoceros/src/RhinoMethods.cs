@@ -124,7 +124,7 @@ namespace ALRADOR.Rhinoceros
                 if (element == null)
                     continue;
                 element.Select(true);
-                var elementVM = GetElemenVMFromRhinoObject(element);
+                var elementVM = GetElementVMFromRhinoObject(element);
                 elementsVM.Add(elementVM);
             }
             // The collection is replaced as a whole rather than cleared, so bindings see one
@@ -193,7 +193,7 @@ namespace ALRADOR.Rhinoceros
         /// </summary>
         /// <param name="rhinoObj">the rhinoObject to convert to elementVM</param>
         /// <returns></returns>
-        public static ElementVM GetElemenVMFromRhinoObject(RhinoObject rhinoObj)
+        public static ElementVM GetElementVMFromRhinoObject(RhinoObject rhinoObj)
         {
             Dictionary<string, Dictionary<string, object>> dict = new Dictionary<string, Dictionary<string, object>>();
             if (rhinoObj.Attributes.HasUserData)
@@ -229,7 +229,7 @@ namespace ALRADOR.Rhinoceros
                     var elementInRhino = RhinoDoc.ActiveDoc.Objects.Find(MainViewModel.Instance.SelectedObjects[i].Id);
                     if (elementInRhino != null)
                     {
-                        var elementVM = RhinoMethods.GetElemenVMFromRhinoObject(elementInRhino);
+                        var elementVM = RhinoMethods.GetElementVMFromRhinoObject(elementInRhino);
                         elementsVM.Add(elementVM);
                     }                    
                 }
@@ -276,7 +276,7 @@ namespace ALRADOR.Rhinoceros
             {
                 Color color = Color.FromArgb(pair.Value[0], pair.Value[1], pair.Value[2]);
                 //check if it already exists.
-                bool flag = false;
+                bool layerExists = false;
                 Layer currentLayer = null;
                 foreach (Layer layer in doc.Layers)
                 {
@@ -285,12 +285,12 @@ namespace ALRADOR.Rhinoceros
                     // not count.
                     if (!layer.IsDeleted && layer.Name == pair.Key && layer.ParentLayerId == parentLayer.Id)
                     {
-                        flag = true;
+                        layerExists = true;
                         currentLayer = layer;
                     }
                 }
                 //Update color.
-                if (flag)
+                if (layerExists)
                 {
                     currentLayer.Color = color;
                 }

@@ -23,8 +23,8 @@ namespace ALRADOR.Utils
         public static void CreateFileAndStoreInfo<T>(string path, T content)
         {
             CreateFile(path);
-            var textToEncript = JsonConvert.SerializeObject(content);
-            var encryptedText = Exchange.Encrypt(textToEncript);
+            var textToEncrypt = JsonConvert.SerializeObject(content);
+            var encryptedText = Exchange.Encrypt(textToEncrypt);
             File.WriteAllText(path, encryptedText);
         }
 

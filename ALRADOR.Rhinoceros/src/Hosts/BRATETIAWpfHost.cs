@@ -24,7 +24,7 @@ namespace ALRADOR.Rhinoceros.Hosts
         /// the main panel WpfHost.
         /// </summary>
         /// <param name="docSn">the doc</param>
-        public BRATETIAWpfHost(RhinoDoc docSn) : base(new MainView(docSn), null)
+        public BRATETIAWpfHost(RhinoDoc doc) : base(new MainView(doc), null)
         {
             // Handlers are attached on every construction and never detached. A second host on the
             // same MainViewModel makes each action run twice.

@@ -40,7 +40,7 @@ namespace ALRADOR.UI.Controls
         private void DgStandard_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             if (DgStandard.Columns.Count > 0)
-                this.ResizeDgStandars();
+                this.ResizeDgStandard();
         }
 
         private void ResizeDgUserData()
@@ -48,15 +48,15 @@ namespace ALRADOR.UI.Controls
             DgUserdata.Columns[0].Width = 120;
             // The second column takes what is left after 120 for the first and a 40 margin, e.g.
             // 500 wide gives 340. Below 160 wide it gets no width rather than a negative one.
-            var WidthReminder = DgUserdata.ActualWidth - DgUserdata.Columns[0].Width.Value - 40;
-            DgUserdata.Columns[1].Width = Math.Max(0, WidthReminder);
+            var WidthRemainder = DgUserdata.ActualWidth - DgUserdata.Columns[0].Width.Value - 40;
+            DgUserdata.Columns[1].Width = Math.Max(0, WidthRemainder);
         }
 
-        private void ResizeDgStandars()
+        private void ResizeDgStandard()
         {
             DgStandard.Columns[0].Width = 120;
-            var WidthReminder = DgStandard.ActualWidth - DgStandard.Columns[0].Width.Value - 40;
-            DgStandard.Columns[1].Width = Math.Max(0, WidthReminder);
+            var WidthRemainder = DgStandard.ActualWidth - DgStandard.Columns[0].Width.Value - 40;
+            DgStandard.Columns[1].Width = Math.Max(0, WidthRemainder);
         }
 
         /// <summary>
