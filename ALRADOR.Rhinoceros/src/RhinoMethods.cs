@@ -210,8 +210,7 @@ namespace ALRADOR.Rhinoceros
                 }
             }
             // The element keeps the object id so AutoRefresh can find it again later.
-            ElementVM elementVM = new ElementVM(hasData: rhinoObj.Attributes.HasUserData, userDict: dict, id: rhinoObj.Attributes.ObjectId);
-            return elementVM;
+            return new ElementVM(hasData: rhinoObj.Attributes.HasUserData, userDict: dict, id: rhinoObj.Attributes.ObjectId);
         }
 
         /// <summary>

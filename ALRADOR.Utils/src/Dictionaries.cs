@@ -102,14 +102,12 @@ namespace ALRADOR.Utils
                 {
                     if (item.Value.GetType() == typeof(Dictionary<string, object>))
                     {
-                        Dictionary<string, object> Dict = item.Value as Dictionary<string, object>;
-                        string dictValue = Newtonsoft.Json.JsonConvert.SerializeObject(Dict);
+                        string dictValue = Newtonsoft.Json.JsonConvert.SerializeObject(item.Value);
                         retDict.Add(item.Key, dictValue);
                     }
                     else if (item.Value.GetType() == typeof(string[]))
                     {
-                        string[] Arr = item.Value as string[];
-                        string arrValue = Newtonsoft.Json.JsonConvert.SerializeObject(Arr);
+                        string arrValue = Newtonsoft.Json.JsonConvert.SerializeObject(item.Value);
                         retDict.Add(item.Key, arrValue);
                     }
                     else

@@ -13,8 +13,7 @@ namespace ALRADOR.UI.Views
 
             // Asks for keyboard focus before the window is shown, while it is still being built.
             this.Focus();
-            var vm = new ColorPromptVM();
-            this.DataContext = vm;
+            this.DataContext = new ColorPromptVM();
             
         }
 

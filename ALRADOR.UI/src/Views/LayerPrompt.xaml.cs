@@ -12,8 +12,7 @@ namespace ALRADOR.UI.Views
 
             // Asks for keyboard focus before the window is shown, while it is still being built.
             this.Focus();
-            var vm = new LayerPromptVM();
-            this.DataContext = vm;
+            this.DataContext = new LayerPromptVM();
           
         }
 

@@ -65,7 +65,7 @@ namespace ALRADOR.Models
                     StackMode = StackMode.Percentage,
                     DataLabels = true,
                     LabelPoint = PointLabel,
-                    MaxRowHeight = (double)Size,
+                    MaxRowHeight = Size,
                     Fill = color
                 });
             }
