@@ -2,17 +2,17 @@ using System;
 namespace ALRADOR.Models
 {
     /// <summary>
-    /// Represents object containing all the useful attributes, location and name of a ALRADOR Schema, sxd extension
+    /// Represents object containing all the useful attributes, location and name of a ALRADOR Schema, json extension
     /// </summary>
     public class SchemaModel
     {
         /// <summary>
-        /// Gets or sets complete name of the alrador schema, without path and sxd extension
+        /// Gets or sets complete name of the alrador schema, without path and json extension
         /// </summary>
         public string Name { get; set; }
 
         /// <summary>
-        /// Gets or sets complete path of the alrador schema, with sxd extension
+        /// Gets or sets complete path of the alrador schema, with json extension
         /// </summary>
         public string Path { get; set; }
 
@@ -33,20 +33,20 @@ namespace ALRADOR.Models
         }
 
         /// <summary>
-        /// Gets the name of an ALRADOR Schema without the extension sxd and  complete path
+        /// Gets the name of an ALRADOR Schema without the extension json and complete path
         /// </summary>
         private void GetName()
         {
             // Backslashes and forward slashes are both treated as separators.
             string[] splittedPath = Path.Split('\\', '/');
             string last = splittedPath[splittedPath.Length - 1];
-            // Everything from the first dot is dropped, so "Urban.v2.sxd" gives "Urban", not
+            // Everything from the first dot is dropped, so "Urban.v2.json" gives "Urban", not
             // "Urban.v2".
             Name = last.Split('.')[0];
         }
 
         /// <summary>
-        /// Gets the prefix as the first 3 letters of the ALRADOR SChema.
+        /// Gets the prefix as the first 3 letters of the ALRADOR Schema.
         /// Some schemas are exceptions to this rule and get a fixed prefix.
         /// </summary>
         private void GetPrefix()

@@ -7,7 +7,7 @@ namespace ALRADOR.Utils
     public static class Dictionaries
     {
         /// <summary>
-        /// It method converts data of a string into a dictionary.
+        /// This method converts data of a string into a dictionary.
         /// </summary>
         /// <returns>Dictionary<string, object></returns>
         /// <param name="text">The string that will be converted</param>
@@ -121,7 +121,7 @@ namespace ALRADOR.Utils
         }
 
         /// <summary>
-        /// It method converts data of a string into a Dictionary<string, double>
+        /// This method converts data of a string into a Dictionary<string, double>
         /// </summary>
         /// <returns>Dictionary<string, double></returns>
         /// <param name="text">The string that will be converted</param>
@@ -159,7 +159,7 @@ namespace ALRADOR.Utils
         }
 
         /// <summary>
-        /// It method converts the values of a dictionary into a Dictionary<string, double>
+        /// This method converts the values of a dictionary into a Dictionary<string, double>
         /// </summary>
         /// <returns>Dictionary<string, double></returns>
         /// <param name="d">The dictionary that will be converted</param>

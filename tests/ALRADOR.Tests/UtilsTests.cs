@@ -82,7 +82,7 @@ namespace ALRADOR.Tests
         [Fact]
         public void SchemaNamesDropFoldersAndExtensionAndTakeFixedOrShortPrefixes()
         {
-            var windows = new SchemaModel(@"C:\styles\Urban.v2.sxd");
+            var windows = new SchemaModel(@"C:\styles\Urban.v2.json");
             Assert.Equal("Urban", windows.Name);
             Assert.Equal("URB", windows.Prefix);
             Assert.Equal("NYC", new SchemaModel("/styles/New York City ZOLA.json").Prefix);

@@ -65,8 +65,8 @@ namespace ALRADOR.UI.Controls
         /// </summary>
         private void IntelligentScroll(object sender, MouseWheelEventArgs e)
         {
-            // Finds corresponding scrilling element, and make this scroller function obsolete to here. This allows one to scroll the whole Element Object on both 
-            // dataaridiews, and everywhere between. A smoothing effect
+            // Finds the grid's own scroll viewer, and at its end hands the wheel on to the outer one. This lets one scroll the whole Element on both
+            // data grids, and everywhere between, as one smooth scroll.
             if (!(sender is DataGrid))
             {
                 // Wired only to DataGrids in the XAML; any other sender fails loudly here.
