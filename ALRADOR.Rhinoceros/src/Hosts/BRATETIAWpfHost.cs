@@ -23,7 +23,7 @@ namespace ALRADOR.Rhinoceros.Hosts
         /// <summary>
         /// the main panel WpfHost.
         /// </summary>
-        /// <param name="docSn">the doc</param>
+        /// <param name="doc">the doc</param>
         public BRATETIAWpfHost(RhinoDoc doc) : base(new MainView(doc), null)
         {
             // Handlers are attached on every construction and never detached. A second host on the
